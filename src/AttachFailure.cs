@@ -1,0 +1,5 @@
+public enum AttachFailure
+{
+    NodeOccupied,
+    NoAdjacentNode,
+}

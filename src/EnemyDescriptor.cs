@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class EnemyDescriptor : MonoBehaviour
+{
+    public string Title;
+    public Sprite Icon;
+}

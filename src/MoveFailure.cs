@@ -1,0 +1,7 @@
+public enum MoveFailure
+{
+    RoomIsCore,
+    RoomNotAtShipEdge,
+    DestinationOccupied,
+    DestinationNoAdjacentNode,
+}

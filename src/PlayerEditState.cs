@@ -1,0 +1,8 @@
+public enum PlayerEditState
+{
+    Idle,
+    MaybeMoving,
+    Moving,
+    MaybeBuilding,
+    Building,
+}

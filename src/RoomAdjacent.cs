@@ -1,0 +1,7 @@
+public enum RoomAdjacent
+{
+    Above,
+    Below,
+    Left,
+    Right,
+}

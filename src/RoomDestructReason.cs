@@ -1,0 +1,7 @@
+public enum RoomDestructReason
+{
+    Debug,
+    SeparatedFromCore,
+    DestroyedByEnemy,
+    PlayerChoice,
+}

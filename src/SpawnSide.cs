@@ -1,0 +1,7 @@
+public enum SpawnSide
+{
+    Top,
+    Bottom,
+    Left,
+    Right
+}

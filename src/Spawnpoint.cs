@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Spawnpoint : MonoBehaviour {
+    public SpawnSide Side;
+    public float AngleToShip;
+}

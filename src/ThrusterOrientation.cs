@@ -1,0 +1,8 @@
+public enum ThrusterOrientation
+{
+    None,
+    Right,
+    Left,
+    Up,
+    Down,
+}
