@@ -1,5 +1,6 @@
 public enum MoveFailure
 {
+    None,
     RoomIsCore,
     RoomNotAtShipEdge,
     DestinationOccupied,
