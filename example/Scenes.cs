@@ -124,7 +124,7 @@ public static class Scenes
 
         var player = Make("Player", ship.transform).AddComponent<Player>();
         player.Bindings = _bindings;
-        player.MoveSpeed = 5;
+        player.MoveSpeed = 4.7f;
         player.ReticleSpeed = 8;
         player.BuildEdgeDistance = 0.5f;
         player.CanWalk = player.MoveAllowed = player.BuildAllowed = true;
