@@ -1,6 +1,5 @@
 // Stand-in for Unity's maths types: Vector2, Vector3, Vector2Int, Quaternion, Color, Mathf, Random and AnimationCurve.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Num = System.Numerics;
 
