@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -11,10 +10,10 @@ static class Play
     public static Core Core => Object.FindObjectOfType<Core>();
     public static Player Player => Object.FindObjectOfType<Player>();
 
-    public static void Start(int scene = 1, int frames = 2)
+    public static void Start(int scene = 1)
     {
         Host.Start(Scenes.Register, scene);
-        Host.RunFrames(frames);
+        Host.RunFrames(2);
     }
 
     public static void Hold(string axis, float value, int frames)
