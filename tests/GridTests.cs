@@ -73,7 +73,7 @@ public class GridTests
         Host.RunFrames(1);
         Assert.True(right == null && outer == null && beyond == null);
         Assert.Equal(4, grid.NodeList.Count);
-        Assert.Equal(5, grid.Core.GetAllConnected().Count + 1);
+        Assert.Equal(4, grid.Core.GetAllConnected().Count);
     }
 
     [Fact]
