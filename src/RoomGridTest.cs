@@ -32,7 +32,7 @@ public class RoomGridTest : MonoBehaviour {
     }
 
     private Vector2Int GetMouseGridPosition() {
-        var mouse = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 10f));
+        var mouse = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, -Camera.main.transform.position.z));
         var gridPosition = Grid.WorldToGrid(mouse);
         return gridPosition;
     }

@@ -100,7 +100,7 @@ public class MenuTests
         {
             var camera = Camera.main;
             var world = grid.GridToWorld(cell) - (Vector2)camera.transform.position;
-            float half = 10f * Mathf.Tan(30 * Mathf.Deg2Rad);
+            float half = -camera.transform.position.z * Mathf.Tan(30 * Mathf.Deg2Rad);
             Host.SetMousePosition((world.x / (half * camera.aspect) + 1) / 2 * Screen.width, (world.y / half + 1) / 2 * Screen.height);
         }
         var log = new StringWriter();
