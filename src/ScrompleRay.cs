@@ -39,7 +39,7 @@ public class ScrompleRay : MonoBehaviour {
         if (Target != null) {
             Vector3 Difference = Target.transform.position - gameObject.transform.position;
             attackTimer -= Time.deltaTime;
-            if (Difference.magnitude <= 8 + Mathf.CeilToInt(CoreScript.NumAttatched/8))
+            if (Difference.magnitude <= 8 + Mathf.CeilToInt(CoreScript.NumAttatched/8f))
             {
                 if (attackTimer <= 0) {
                     attackTimer = 5f;
@@ -56,7 +56,7 @@ public class ScrompleRay : MonoBehaviour {
                 Quaternion Rot = Quaternion.AngleAxis(Angle + 90, Vector3.forward);
                 gameObject.transform.rotation = Quaternion.Slerp(gameObject.transform.rotation, Rot, 360 * Time.deltaTime);
             }
-            else if (Difference.magnitude < 25 + Mathf.CeilToInt(CoreScript.NumAttatched/8))
+            else if (Difference.magnitude < 25 + Mathf.CeilToInt(CoreScript.NumAttatched/8f))
             {
                 Difference.Normalize();
 

@@ -91,13 +91,14 @@ public class EnemyTests
     {
         Play.Start();
         var patrol = Play.Spawn<ScrompleRay>("ScrompleRay", new Vector3(14, 60, 0));
-        var ray = Play.Spawn<ScrompleRay>("ScrompleRay", NearCore(-20, 0));
+        var ray = Play.Spawn<ScrompleRay>("ScrompleRay", NearCore(0, 25.5f));
         Host.RunFrames(40);
         Assert.Equal(180f, patrol.transform.eulerAngles.z, 0);
         Assert.InRange(patrol.transform.position.x, 13.5f, 13.7f);
-        Assert.InRange((ray.transform.position - Play.Core.transform.position).magnitude, 17.5f, 18.5f);
-        Host.RunFrames(200);
-        Assert.InRange((ray.transform.position - Play.Core.transform.position).magnitude, 6f, 8.1f);
+        Assert.InRange((ray.transform.position - Play.Core.transform.position).magnitude, 23f, 24.2f);
+        var striker = Play.Spawn<ScrompleRay>("ScrompleRay", NearCore(-8.7f, 0));
+        Host.RunFrames(3);
+        Assert.InRange(striker.transform.eulerAngles.z, 80f, 90f);
         Assert.Single(Object.FindObjectsOfType<EnemyShot>());
     }
 
