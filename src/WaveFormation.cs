@@ -25,10 +25,11 @@ public abstract class WaveFormation : ScriptableObject
             counts.Add(new EnemyCount(entry.Enemy, numToSpawn));
         }
 
-        var maxEntry = counts.OrderByDescending(entry => entry.Value).FirstOrDefault();
-        if (maxEntry != null)
+        foreach (var maxEntry in counts.OrderByDescending(entry => entry.Value))
         {
-            maxEntry.Value = Mathf.Max(0, maxEntry.Value + (count - generateCount));
+            int value = Mathf.Max(0, maxEntry.Value + (count - generateCount));
+            generateCount += value - maxEntry.Value;
+            maxEntry.Value = value;
         }
 
         return counts;

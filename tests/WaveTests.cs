@@ -75,6 +75,11 @@ public class WaveTests
         Assert.Equal(2, fish.Length);
         Assert.True(isopods[0].transform.position - top == new Vector3(-0.75f, 0, 0));
         Assert.True(fish[1].transform.position - top == new Vector3(0, 1.5f, 0));
+
+        swarm.Count = 1;
+        swarm.FrequencyTable.Entries = swarm.FrequencyTable.Entries.Concat(swarm.FrequencyTable.Entries).ToArray();
+        swarm.Spawn(Manager);
+        Assert.Equal(4, Object.FindObjectsOfType<Isopod>().Length + Object.FindObjectsOfType<SplodeyFish>().Length);
     }
 
     [Fact]
