@@ -36,7 +36,7 @@ public class CameraController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        _targetPosition = (Grid.GridToWorld(new Vector2Int(Grid.TopmostRow, Grid.LeftmostColumn)) + Grid.GridToWorld(new Vector2Int(Grid.BottomRow, Grid.RightmostColumn))) * 0.5f;
+        _targetPosition = (Grid.GridToWorld(new Vector2Int(Grid.LeftmostColumn, Grid.TopmostRow)) + Grid.GridToWorld(new Vector2Int(Grid.RightmostColumn, Grid.BottomRow))) * 0.5f;
     }
 
     void UpdateTargetZ()
@@ -45,10 +45,10 @@ public class CameraController : MonoBehaviour
         // A single room is framed as one room size; otherwise the size covers the full row span.
         // Dividing by the curve value makes the grid fill only that fraction of the screen, so 0.5
         // doubles the size to frame.
-        var verticalSize = Grid.NodeList.Count <= 1 ? Grid.RoomSize.x : (Grid.TopmostRow - Grid.BottomRow + 1) * Grid.RoomSize.x;
+        var verticalSize = Grid.NodeList.Count <= 1 ? Grid.RoomSize.y : (Grid.TopmostRow - Grid.BottomRow + 1) * Grid.RoomSize.y;
         verticalSize /= BaseFractionOfScreen.Evaluate(Grid.MaxDimension);
 
-        var horizontalSize = Grid.NodeList.Count <= 1 ? Grid.RoomSize.y : (Grid.RightmostColumn - Grid.LeftmostColumn + 1) * Grid.RoomSize.y;
+        var horizontalSize = Grid.NodeList.Count <= 1 ? Grid.RoomSize.x : (Grid.RightmostColumn - Grid.LeftmostColumn + 1) * Grid.RoomSize.x;
         horizontalSize /= BaseFractionOfScreen.Evaluate(Grid.MaxDimension);
 
         print(BaseFractionOfScreen.Evaluate(Grid.MaxDimension));

@@ -83,8 +83,8 @@ public class RoomGrid : MonoBehaviour {
         var node = instance.GetComponent<RoomNode>();
         node.transform.position = position;
 
-        node.Row = gridPosition.x;
-        node.Column = gridPosition.y;
+        node.Row = gridPosition.y;
+        node.Column = gridPosition.x;
 
         node.transform.SetParent(transform);
         node.transform.position = position;
@@ -243,7 +243,7 @@ public class RoomGrid : MonoBehaviour {
 
     public void SetAdjacents(RoomNode node) {
         if (Core != null) {
-            var pos = new Vector2Int(node.Row, node.Column);
+            var pos = new Vector2Int(node.Column, node.Row);
             node.Above = GetAdjacentNode(pos, RoomAdjacent.Above);
             node.Below = GetAdjacentNode(pos, RoomAdjacent.Below);
             node.Left = GetAdjacentNode(pos, RoomAdjacent.Left);
@@ -305,7 +305,7 @@ public class RoomGrid : MonoBehaviour {
 
     private void AddToLists(RoomNode node) {
         if (Core != null) {
-            NodeGrid.Add(new Vector2Int(node.Row, node.Column), node);
+            NodeGrid.Add(new Vector2Int(node.Column, node.Row), node);
             NodeList.Add(node);
             UpdateDimensions();
             GridChanged?.Invoke();
@@ -314,7 +314,7 @@ public class RoomGrid : MonoBehaviour {
 
     private void RemoveFromLists(RoomNode node) {
         if (Core != null) {
-            NodeGrid.Remove(new Vector2Int(node.Row, node.Column));
+            NodeGrid.Remove(new Vector2Int(node.Column, node.Row));
             NodeList.Remove(node);
             UpdateDimensions();
             GridChanged?.Invoke();

@@ -23,10 +23,10 @@ public class RoomNode : MonoBehaviour {
     public RoomNode Right;
 
     public Vector2Int GridPosition {
-        get => new Vector2Int(Row, Column);
+        get => new Vector2Int(Column, Row);
         set {
-            Row = value.x;
-            Column = value.y;
+            Row = value.y;
+            Column = value.x;
         }
     }
 

@@ -10,7 +10,7 @@ public class GridTests
         Play.Start();
         Assert.Equal(new[] { "Bulwark", "Thruster", "StandardGun", "EnergyBlock" }, RoomCatalog.Rooms.Select(room => room.Title));
         var grid = Play.Grid;
-        Assert.Equal(new[] { "Core at (0,0)", "Bulwark at (0,1)", "Bulwark at (0,-1)", "Thruster at (1,0)", "StandardGun at (-1,0)" },
+        Assert.Equal(new[] { "Core at (0,0)", "Bulwark at (1,0)", "Bulwark at (-1,0)", "Thruster at (0,1)", "StandardGun at (0,-1)" },
             grid.NodeList.Select(node => node.name));
         Assert.Same(grid.Core, grid.GridToNode(Vector2Int.zero));
         Assert.Equal((3, 3, 3), (grid.TotalWidth, grid.TotalHeight, grid.MaxDimension));
@@ -29,10 +29,10 @@ public class GridTests
         Assert.True(grid.AttachMaybe(bulwark, new Vector2Int(2, 0)));
 
         var node = Play.Attach<Bulwark>(2, 0);
-        Assert.Equal("Bulwark at (0,2)", node.name);
+        Assert.Equal("Bulwark at (2,0)", node.name);
         Assert.Same(node, grid.GridToNode(new Vector2Int(2, 0)).Left.Right);
         Assert.Equal(new Vector2Int(2, 0), node.GridPosition);
-        Assert.Equal(4, grid.TotalHeight);
+        Assert.Equal(4, grid.TotalWidth);
     }
 
     [Fact]

@@ -121,7 +121,7 @@ public class MenuTests
         }
         Assert.Contains("Success", log.ToString());
         Assert.Contains("Failure: NoAdjacentNode", log.ToString());
-        Assert.Equal("EnergyBlock at (0,2)", grid.GridToNode(new Vector2Int(2, 0)).name);
+        Assert.Equal("EnergyBlock at (2,0)", grid.GridToNode(new Vector2Int(2, 0)).name);
         MouseAt(new Vector2Int(2, 0));
         Host.PressMouseButton(1);
         Host.RunFrames(1);

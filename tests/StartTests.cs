@@ -65,7 +65,7 @@ public class StartTests
         Play.Hold("Horizontal", 1, 2);
         Assert.Equal(0, player.BuildSelectedIndex);
         Play.Press("A Button", 2);
-        Assert.Equal("Bulwark at (0,2)", Play.Grid.GridToNode(new Vector2Int(2, 0)).name);
+        Assert.Equal("Bulwark at (2,0)", Play.Grid.GridToNode(new Vector2Int(2, 0)).name);
         Assert.Equal(15, core.ScrapNum);
         Assert.Equal(PlayerEditState.Idle, player.EditState);
         Assert.False(menu.Visible);
