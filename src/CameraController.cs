@@ -56,9 +56,9 @@ public class CameraController : MonoBehaviour
         bool rowsFirst = (horizontalSize / verticalSize) > _camera.aspect;
         print($"{horizontalSize / verticalSize} ??? {_camera.aspect}");
 
-        // Half the span over tan of half the field of view gives the distance at which it fits.
-        // The larger of the two distances wins.
-        float widthZ = horizontalSize * 0.5f / Tan(_camera.fieldOfView * 0.5f * Deg2Rad);
+        // Half the span over tan of half the field of view gives the distance at which it fits; the
+        // horizontal view is the vertical one widened by the aspect. The larger of the two distances wins.
+        float widthZ = horizontalSize * 0.5f / (Tan(_camera.fieldOfView * 0.5f * Deg2Rad) * _camera.aspect);
         float heightZ = verticalSize * 0.5f / Tan(_camera.fieldOfView * 0.5f * Deg2Rad);
 
         _targetZ = -Max(widthZ, heightZ);

@@ -77,11 +77,12 @@ public class MenuTests
         var offset = camera.transform.position - Play.Core.transform.position;
         Assert.Equal(-fit(3, 0.4f + 0.4f * 2 / 7), camera.transform.position.z, 1);
         Assert.Equal(0f, offset.x, 1);
-        Play.Attach<Bulwark>(2, 0);
+        for (int x = 2; x <= 4; x++)
+            Play.Attach<Bulwark>(x, 0);
         Host.RunFrames(100);
         offset = camera.transform.position - Play.Core.transform.position;
-        Assert.Equal(-fit(4, 0.4f + 0.4f * 3 / 7), camera.transform.position.z, 1);
-        Assert.Equal(2f, offset.x, 1);
+        Assert.Equal(-fit(6 / camera.aspect, 0.4f + 0.4f * 5 / 7), camera.transform.position.z, 1);
+        Assert.Equal(6f, offset.x, 1);
 
         GameObject.FindGameObjectWithTag("Ship").transform.position = new Vector3(0, -200, 0);
         Host.RunFrames(1);
