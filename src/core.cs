@@ -58,6 +58,7 @@ public class Core : MonoBehaviour
         }
 
         DangerText.SetActive(false);
+        WarningText.SetActive(false);
 
         IndicatorHeight = 180 + ((gameObject.transform.position.y) / 7.352941f);
 

@@ -20,6 +20,8 @@ public class RoomTests
         Assert.False(core.WarningText.activeSelf || core.DangerText.activeSelf);
         SinkTo(-80);
         Assert.True(core.WarningText.activeSelf);
+        SinkTo(-50);
+        Assert.False(core.WarningText.activeSelf);
         SinkTo(-110);
         Assert.True(core.DangerText.activeSelf);
         Assert.Equal(19f, core.HealthVal);
