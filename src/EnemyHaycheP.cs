@@ -46,8 +46,8 @@ public class EnemyHaycheP : MonoBehaviour
     {
         for(int i = 0; i < ScrapAmount; i++)
         {
-            float Placex = UnityEngine.Random.Range(-1,1);
-            float Placey = UnityEngine.Random.Range(-1,1);
+            float Placex = UnityEngine.Random.Range(-1f,1f);
+            float Placey = UnityEngine.Random.Range(-1f,1f);
             Vector3 Scrapposition = new Vector3(gameObject.transform.position.x + Placex, gameObject.transform.position.y + Placey, gameObject.transform.position.z);
 
             ScrapClone = Instantiate(Scrap, Scrapposition, Quaternion.identity);
