@@ -25,11 +25,11 @@ public class Isopod : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        attackTimer -= Time.deltaTime;
+
         if (Target != null)
         {
             Vector3 targetVec = Target.transform.position - gameObject.transform.position;
-
-            attackTimer -= Time.deltaTime;
 
             if (targetVec.magnitude < ChaseDistance)
             {
