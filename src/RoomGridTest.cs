@@ -8,7 +8,7 @@ public class RoomGridTest : MonoBehaviour {
     }
 
     void Update() {
-        for (var i = 0; i < RoomCatalog.Rooms.Length; ++i) {
+        for (var i = 0; i < Mathf.Min(RoomCatalog.Rooms.Length, 10); ++i) {
             if (Input.GetKeyDown(i.ToString())) {
                 var gridPosition = GetMouseGridPosition();
                 var attachResult = Grid.AttachMaybe(RoomCatalog.Rooms[i], gridPosition);
