@@ -31,7 +31,7 @@ public class BigScrapBall : MonoBehaviour
 
         // The step is applied before this check, so the ball can pass a bound by one frame's
         // movement before it turns back.
-        if (gameObject.transform.position.y >= maxBob || gameObject.transform.position.y <= minBob)
+        if ((gameObject.transform.position.y >= maxBob && bobSpeed > 0) || (gameObject.transform.position.y <= minBob && bobSpeed < 0))
         {
             bobSpeed = -bobSpeed;
         }

@@ -33,7 +33,7 @@ public class SplodeyFish : MonoBehaviour
             EnemyPos = new Vector3(this.gameObject.transform.position.x, this.gameObject.transform.position.y + (bobSpeed * Time.deltaTime), this.gameObject.transform.position.z);
             this.gameObject.transform.position = EnemyPos;
 
-            if (this.gameObject.transform.position.y >= maxBob || this.gameObject.transform.position.y <= minBob)
+            if ((this.gameObject.transform.position.y >= maxBob && bobSpeed > 0) || (this.gameObject.transform.position.y <= minBob && bobSpeed < 0))
             {
                 bobSpeed = -bobSpeed;
             }
