@@ -83,8 +83,7 @@ public class RoomGrid : MonoBehaviour {
         var node = instance.GetComponent<RoomNode>();
         node.transform.position = position;
 
-        node.Row = gridPosition.y;
-        node.Column = gridPosition.x;
+        node.GridPosition = gridPosition;
 
         node.transform.SetParent(transform);
         node.transform.position = position;
@@ -243,7 +242,7 @@ public class RoomGrid : MonoBehaviour {
 
     public void SetAdjacents(RoomNode node) {
         if (Core != null) {
-            var pos = new Vector2Int(node.Column, node.Row);
+            var pos = node.GridPosition;
             node.Above = GetAdjacentNode(pos, RoomAdjacent.Above);
             node.Below = GetAdjacentNode(pos, RoomAdjacent.Below);
             node.Left = GetAdjacentNode(pos, RoomAdjacent.Left);
@@ -305,7 +304,7 @@ public class RoomGrid : MonoBehaviour {
 
     private void AddToLists(RoomNode node) {
         if (Core != null) {
-            NodeGrid.Add(new Vector2Int(node.Column, node.Row), node);
+            NodeGrid.Add(node.GridPosition, node);
             NodeList.Add(node);
             UpdateDimensions();
             GridChanged?.Invoke();
@@ -314,7 +313,7 @@ public class RoomGrid : MonoBehaviour {
 
     private void RemoveFromLists(RoomNode node) {
         if (Core != null) {
-            NodeGrid.Remove(new Vector2Int(node.Column, node.Row));
+            NodeGrid.Remove(node.GridPosition);
             NodeList.Remove(node);
             UpdateDimensions();
             GridChanged?.Invoke();
