@@ -9,7 +9,7 @@ public class BigScrapBall : MonoBehaviour
     private float minBob;
     private float maxBob;
     public GameObject Scrap;
-    private GameObject FreeScap;
+    private GameObject FreeScrap;
 
     private float bobSpeed = .25f;
     private float turnSpeed = 9.5f;
@@ -49,7 +49,7 @@ public class BigScrapBall : MonoBehaviour
 
             Vector3 Pos = new Vector3(xPos, yPos, 0);
 
-            FreeScap = Instantiate(Scrap, Pos, Quaternion.identity);
+            FreeScrap = Instantiate(Scrap, Pos, Quaternion.identity);
         }
     }
 

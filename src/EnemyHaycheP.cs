@@ -29,13 +29,13 @@ public class EnemyHaycheP : MonoBehaviour
         }
     }
 
-    public void TakeDamage(int DamaheVal)
+    public void TakeDamage(int DamageVal)
     {
         if (HitSound != null)
         {
             HitSound.Play();
         }
-        HealthVal -= DamaheVal;
+        HealthVal -= DamageVal;
         if (HealthVal < 0)
         {
             HealthVal = 0;

@@ -53,8 +53,8 @@ public class LurkerAI : MonoBehaviour {
 
         //flip sprite
         if(gameObject.transform.position.x >0){
-            Vector3 theScale = new Vector3(0, 180, 0);
-            gameObject.transform.eulerAngles = theScale;
+            Vector3 flipRotation = new Vector3(0, 180, 0);
+            gameObject.transform.eulerAngles = flipRotation;
         }
     }
 
@@ -116,8 +116,8 @@ public class LurkerAI : MonoBehaviour {
 
                 //flip sprite
                 if (gameObject.transform.position.x > 0) {
-                    Vector3 theScale = new Vector3(gameObject.transform.rotation.x, 180, gameObject.transform.rotation.z);
-                    gameObject.transform.eulerAngles = theScale;
+                    Vector3 flipRotation = new Vector3(gameObject.transform.rotation.x, 180, gameObject.transform.rotation.z);
+                    gameObject.transform.eulerAngles = flipRotation;
                 }
             }
         }

@@ -19,11 +19,11 @@ public class RoomCatalog
     //get a room object by type
     public static RoomDescriptor GetByComponent<T>() where T : Component
     {
-        return Rooms.FirstOrDefault(cb<T>).GetComponent<RoomDescriptor>();
+        return Rooms.FirstOrDefault(HasComponent<T>).GetComponent<RoomDescriptor>();
     }
 
     //for finding
-    static bool cb<T>(RoomDescriptor room) where T : Component
+    static bool HasComponent<T>(RoomDescriptor room) where T : Component
     {
         return room.GetComponent<T>();
     }

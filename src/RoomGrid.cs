@@ -206,8 +206,8 @@ public class RoomGrid : MonoBehaviour {
         var adjacents = new List<RoomNode>();
 
         foreach (var pair in RoomNode.AdjacentGridOffsets) {
-            var adjadorPos = gridPosition + pair.Value;
-            var adjacent = GridToNode(adjadorPos);
+            var adjacentPos = gridPosition + pair.Value;
+            var adjacent = GridToNode(adjacentPos);
 
             if (adjacent) {
                 adjacents.Add(adjacent);
