@@ -53,7 +53,6 @@ public class CameraController : MonoBehaviour
 
         print(BaseFractionOfScreen.Evaluate(Grid.MaxDimension));
 
-        bool rowsFirst = (horizontalSize / verticalSize) > _camera.aspect;
         print($"{horizontalSize / verticalSize} ??? {_camera.aspect}");
 
         // Half the span over tan of half the field of view gives the distance at which it fits; the

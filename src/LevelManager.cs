@@ -26,10 +26,10 @@ public class LevelManager : MonoBehaviour
 	{
 		float distance = _camera.TargetDistance;
 
-		Vector2 spawnLeft = Camera.main.ScreenToWorldPoint(new Vector3(0f, (float)Screen.height / 2f, distance)) + Vector3.left * 5;
-		Vector2 spawnRight = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, (float)Screen.height / 2f, distance)) + Vector3.right * 5;
-		Vector2 spawnTop = Camera.main.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f, Screen.height, distance)) + Vector3.up * 5;
-		Vector2 spawnBottom = Camera.main.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f, 0f, distance)) + Vector3.down * 5;
+		Vector2 spawnLeft = Camera.main.ScreenToWorldPoint(new Vector3(0f, Screen.height / 2f, distance)) + Vector3.left * 5;
+		Vector2 spawnRight = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height / 2f, distance)) + Vector3.right * 5;
+		Vector2 spawnTop = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width / 2f, Screen.height, distance)) + Vector3.up * 5;
+		Vector2 spawnBottom = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width / 2f, 0f, distance)) + Vector3.down * 5;
 		_spawnpointMap[SpawnSide.Top].transform.position = spawnTop;
 		_spawnpointMap[SpawnSide.Bottom].transform.position = spawnBottom;
 		_spawnpointMap[SpawnSide.Left].transform.position = spawnLeft;

@@ -183,7 +183,7 @@ public class Player : MonoBehaviour {
                     }
                 }
                 //exit state if we press cancel, or the room being moved is gone
-                else if (Input.GetButtonDown(Bindings.Cancel) || !(bool)MoveNode)
+                else if (Input.GetButtonDown(Bindings.Cancel) || !MoveNode)
                 {
                     EditState = PlayerEditState.Idle;
                 }

@@ -170,7 +170,7 @@ public class RoomGrid : MonoBehaviour {
     }
 
     public RoomNode GridToNode(Vector2Int gridPosition) {
-        return NodeGrid.TryGetValue(new Vector2Int(gridPosition.x, gridPosition.y), out var found) ? found : null;
+        return NodeGrid.TryGetValue(gridPosition, out var found) ? found : null;
     }
 
     public Vector2 SnapToCenter(Vector2 worldPosition) {
